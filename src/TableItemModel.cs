@@ -6,7 +6,7 @@ using PosTables.Core.Other;
 using System;
 using System.Diagnostics;
 using System.Linq;
-using Unity.Attributes;
+using Unity;
 using DigiPosLang;
 
 namespace PosTables.Core
@@ -244,13 +244,13 @@ namespace PosTables.Core
             {
                 if (QuantityInt == value) return;
                 // Assigning through the integer view wipes any fractional quantity, so 2.75 set to
-                // 3 becomes exactly 3. Quantity is not announced here, so bindings to it stay
-                // stale.
+                // 3 becomes exactly 3. Quantity is announced too, so bindings to it follow.
                 _quantity = value;
 
                 if (Product != null)
                     Product.Quantity = (int)_quantity;
                 UpdateTotal();
+                OnPropertyChanged(nameof(Quantity));
                 OnPropertyChanged(nameof(QuantityInt));
             }
         }

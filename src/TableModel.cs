@@ -11,7 +11,6 @@ using PosTables.Core.Interfaces;
 using Prism.Commands;
 using RemoteTableServiceAdapter;
 using Unity;
-using Unity.Attributes;
 using Unity.Interception.Utilities;
 using Unity.Resolution;
 
@@ -83,7 +82,7 @@ namespace PosTables.Core
         /// Set by Unity property injection. It must be set before rounds are created or removed,
         /// because both resolve through it.
         /// </summary>
-        [Unity.Attributes.Dependency]
+        [Unity.Dependency]
         public IUnityContainer Container
         {
             get => _container;

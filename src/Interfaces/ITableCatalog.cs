@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Prism.Commands;
-using Prism.Mvvm;
 
 namespace PosTables.Core.Interfaces
 {

@@ -2,9 +2,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using PosTables.Core.Annotations;
-using PosTables.Core.Model;
-using PosTables.Core.Model.DTO;
-using PosTables.Core.Model.Windows;
 
 namespace PosTables.Core.Interfaces
 {
