@@ -17,6 +17,7 @@ namespace PosTables.Core.Tests
             container.RegisterType<ITableItemModel, TableItemModel>();
             var taxes = new TaxTable();
             taxes.TaxList.Add(new Tax { DdvID = 1, Ddv = 22m });
+            taxes.TaxList.Add(new Tax { DdvID = 2, Ddv = 9.5m });
             container.RegisterInstance<ITaxTable>(taxes);
             return container.Resolve<ITableRoundModel>();
         }

@@ -122,6 +122,8 @@ namespace PosTables.Core.Tests
             var line = Line(5m);
 
             Assert.Equal(22m, line.Ddv);
+            line.Product.DdvID = 2;
+            Assert.Equal(9.5m, line.Ddv);
 
             line.Product.DdvID = 9;
             Assert.Throws<InvalidOperationException>(() => line.Ddv);

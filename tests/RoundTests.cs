@@ -155,7 +155,7 @@ namespace PosTables.Core.Tests
         }
 
         [Fact]
-        public void Selection_RoundSelectsItsLines_AndADeselectedLineDeselectsTheRound()
+        public void Selection_RoundSelectsItsLinesEvenWhenMixed_AndADeselectedLineDeselectsTheRound()
         {
             var round = Build.Round();
             var a = round.Add(Build.Product(1, 2m));
@@ -167,6 +167,9 @@ namespace PosTables.Core.Tests
             a.IsSelected = false;
             Assert.False(round.IsSelected);
             Assert.True(b.IsSelected);
+
+            round.IsSelected = true;
+            Assert.True(a.IsSelected && b.IsSelected);
         }
 
         [Fact]
