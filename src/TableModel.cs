@@ -440,6 +440,7 @@ namespace PosTables.Core
                         round.RemoteOrder.ToDelete = remote.ToDelete;
                     }
                 }
+                RefreshFlag = !this.RefreshFlag;
 
                 // A status-only update never shows the sync button. Nothing here hides it again.
                 if (statusOnly) return;
