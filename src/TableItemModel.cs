@@ -71,7 +71,7 @@ namespace PosTables.Core
             {
                 // Rounded to two decimals so totals and discounts build on the same cent value;
                 // 2.50 x 1.333 = 3.3325 becomes 3.33.
-                return Math.Round(Price * _quantity, 2);
+                return Math.Round(Price * _quantity, SignificantDigits);
             }
         }
 
