@@ -205,8 +205,7 @@ namespace PosTables.Core
                 // Throws if Product or CurrentTaxTable is null or no tax entry matches the
                 // product's DdvID. Product and CurrentTaxTable therefore announce Ddv when they
                 // change.
-                var dbTax = CurrentTaxTable.TaxList.First(x => x.DdvID == Product.DdvID);
-                return dbTax.Ddv;
+                return CurrentTaxTable.TaxList.First(x => x.DdvID == Product.DdvID).Ddv;
             }
         }
 
@@ -248,7 +247,7 @@ namespace PosTables.Core
                 _quantity = value;
 
                 if (Product != null)
-                    Product.Quantity = (int)_quantity;
+                    Product.Quantity = _quantity;
                 UpdateTotal();
                 OnPropertyChanged(nameof(Quantity));
                 OnPropertyChanged(nameof(QuantityInt));
