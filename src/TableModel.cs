@@ -55,11 +55,11 @@ namespace PosTables.Core
         {
             // The pending action runs before the popup is cleared. If it throws, the popup stays
             // open with its action.
-            this.DoTableRemoveRemoteOrderCmd = new DelegateCommand((() =>
+            this.DoTableRemoveRemoteOrderCmd = new DelegateCommand(() =>
             {
                 this._removeRemoteOrderAction?.Invoke();
                 ClearRemoveRemoteOrderPopUp();
-            }));
+            });
 
             // Cancelling clears the popup without running the pending action.
             this.CloseTableRemoveRemoteOrderPopUpCmd = new DelegateCommand(ClearRemoveRemoteOrderPopUp);

@@ -103,7 +103,7 @@ namespace PosTables.Core.Interfaces
         /// <param name="tableId"></param>
         /// <param name="remoteTablesService"></param>
         /// <param name="statusOnly"></param>
-        void RemoteUpdateNotification(int? tableId, RemoteTableServiceAdapter.IRemoteTablesService remoteTablesService,
+        void RemoteUpdateNotification(int? tableId, IRemoteTablesService remoteTablesService,
             bool statusOnly);
 
         /// <summary>
